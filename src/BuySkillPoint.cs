@@ -36,7 +36,7 @@ public class BuySkillPoint : MonoBehaviour
     /// <summary>
     /// Always returns true; the gold check happens later, when the dialog is accepted.
     /// </summary>
-    public bool Buy(int skillPoint, GTADialogWindow.AcceptHadler OnAccept = null, DialogWindow.DiscardHandler OnDiscard = null)
+    public bool Buy(int skillPoint, DialogWindow.AcceptHadler OnAccept = null, DialogWindow.DiscardHandler OnDiscard = null)
     {
         int coins = GetCoin(skillPoint);
 

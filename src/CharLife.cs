@@ -152,7 +152,7 @@ public class CharLife : DestroyableObject, IFire
             }
             GetComponent<Collider>().enabled = false;
            
-            Destroy(GetComponent<AIChar>());
+            Destroy(GetComponent<AICharacter>());
             Destroy(GetComponent<UnityStandardAssets.Characters.ThirdPerson.GTAThirdPersonUserControl>());
             Destroy(GetComponent<UnityStandardAssets.Characters.ThirdPerson.GTAThirdPersonCharacter>());
 
@@ -160,8 +160,8 @@ public class CharLife : DestroyableObject, IFire
 
             Destroy(GetComponent<Rigidbody>());
 
-            if (GetComponentInChildren<RagdollEnabler>())
-                GetComponentInChildren<RagdollEnabler>().ActivateRagdoll();
+            if (GetComponentInChildren<RagdollHelper>())
+                GetComponentInChildren<RagdollHelper>().ActivateRagdoll();
 
             // Called after the component was queued for destruction; Destroy takes effect at end
             // of frame, so it is still reachable here.
@@ -228,8 +228,8 @@ public class CharLife : DestroyableObject, IFire
             GetComponent<Animator>().SetTrigger("ResivePunch");
 
 
-        if (GetComponent<AIChar>())
-            GetComponent<AIChar>().FigthingOn();
+        if (GetComponent<AICharacter>())
+            GetComponent<AICharacter>().FigthingOn();
     }
 
     /*

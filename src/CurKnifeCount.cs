@@ -1,5 +1,4 @@
 using UnityEngine;
-using VoxelBusters.AssetStoreProductUtils;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Utils;
 
 /// <summary>
 /// Spawns rescue NPCs at capsule markers and finishes the quest once every one has reached this
@@ -9,7 +8,7 @@ using Utils;
 public class FireQuestHelper : MonoBehaviour {
 	public IndicateObjOnMap markBasePoint;
 	public IndicateObjOnMap markEndPoint;
-	List<AIChar> npcs = new List<AIChar>();
+	List<AICharacter> npcs = new List<AICharacter>();
 
 	// Обновление индикатора
 	void Update()
@@ -42,7 +41,7 @@ public class FireQuestHelper : MonoBehaviour {
 	/// Spawns a random pedestrian that follows the player, fails the quest on death and is
 	/// destroyed when any quest completes.
 	/// </summary>
-	AIChar SpawnNPC(CapsuleCollider capsuleCollider)
+	AICharacter SpawnNPC(CapsuleCollider capsuleCollider)
 	{
 		var prefab = NpcAsset.Instance.GetRandomNpc(NpcTypes.NpcType.footPassangers);
 
@@ -62,7 +61,7 @@ public class FireQuestHelper : MonoBehaviour {
 			pedes_free.position = hit.point;
 		}
 
-		return npc.GetComponent<AIChar>();
+		return npc.GetComponent<AICharacter>();
 	}
 
 	void Start ()
@@ -86,7 +85,7 @@ public class FireQuestHelper : MonoBehaviour {
 
 	void OnTriggerEnter(Collider col)
 	{
-		var otherNPC = col.transform.root.GetComponent<AIChar>();
+		var otherNPC = col.transform.root.GetComponent<AICharacter>();
 		if (otherNPC && npcs.Contains(otherNPC))
 		{
 			var npcFtpm = otherNPC.GetComponent<FollowToPlayerNPC>();
@@ -104,12 +103,12 @@ public class FireQuestHelper : MonoBehaviour {
 		}
 	}
 
-	void AddNPC(AIChar npc)
+	void AddNPC(AICharacter npc)
 	{
 		npcs.Add(npc);
 	}
 
-	void RemoveNPC(AIChar npc)
+	void RemoveNPC(AICharacter npc)
 	{
 		npcs.Remove(npc);
 		npc.GetComponent<FollowToPlayerNPC>().enabled = false;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using System.Collections;
-using Utils;
 
 /// <summary>
 /// Makes an NPC walk after the player while within maxFollowRadius and report losing or regaining

@@ -33,7 +33,7 @@ public class Level : MonoBehaviour
 	{
 		// Levels 1 and below are always open; others read their saved unlock flag.
 		if (levelID > 1)
-						unlocked = LevelsInfo.GetStatus (levelID);
+						unlocked = LevelsManager.GetStatus (levelID);
 				else
 						unlocked = true;
 
@@ -41,7 +41,7 @@ public class Level : MonoBehaviour
 		levelLabel.enabled = unlocked;
 
 		if (useStars && unlocked) {
-			int stars = LevelsInfo.GetProgress (levelID);
+			int stars = LevelsManager.GetProgress (levelID);
 			// Assumes stars holds at least three images; a saved progress of 2 fills the first
 			// two.
 			for (int i = 0; i < 3; i++)

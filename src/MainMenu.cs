@@ -283,7 +283,7 @@ public class MainMenu : MonoBehaviour
 
 	public void SOLDEDEXButton_OnClick ()
 	{
-		LevelLoader.Instance.LoadLevel ("SOLDEDEX", false);
+		LevelsManager.LoadLevel ("SOLDEDEX");
 
 	}
 

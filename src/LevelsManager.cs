@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public class LevelsInfo : MonoBehaviour
+public class LevelsManager : MonoBehaviour
 {
 	public bool hasLevels;
 	public bool onlyOneLvlsScene = false;
@@ -21,7 +21,7 @@ public class LevelsInfo : MonoBehaviour
 	public GameObject container;
 
 	private static int currentLevel;
-	private static LevelsInfo inst;
+	private static LevelsManager inst;
 	
 	private void Start ()
 	{
