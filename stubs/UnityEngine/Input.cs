@@ -1,0 +1,53 @@
+// Stand-in for the game engine's API: Input (state set by the host through Engine) and KeyCode.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), press = new HashSet<KeyCode>();
+		static HashSet<KeyCode> frameHeld = new HashSet<KeyCode>(), frameDown = new HashSet<KeyCode>();
+		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+		internal static Vector3 accelerationField;
+
+		/// <summary>Takes the host's key state for this frame: presses last exactly one frame.</summary>
+		internal static void BeginFrame()
+		{
+			var now = new HashSet<KeyCode>(held);
+			now.UnionWith(press);
+			press.Clear();
+			frameDown = new HashSet<KeyCode>(now); frameDown.ExceptWith(frameHeld);
+			frameHeld = now;
+		}
+		internal static void Clear()
+		{
+			held.Clear(); press.Clear(); frameHeld.Clear(); frameDown.Clear(); axes.Clear();
+			accelerationField = Vector3.zero;
+		}
+
+		public static bool GetKey(KeyCode key) { return frameHeld.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return frameDown.Contains(key); }
+		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+		public static Vector3 acceleration { get { return accelerationField; } }
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41,
+		Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
+		LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127,
+		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
+		KeypadPeriod = 266, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
+		Numlock = 300, CapsLock = 301, ScrollLock = 302, RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
+		RightAlt = 307, LeftAlt = 308, LeftCommand = 310, LeftWindows = 311, RightCommand = 309, RightWindows = 312,
+		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+	}
+}
