@@ -447,6 +447,19 @@ public class AICharacter : MonoBehaviour
         attackTarget = target;
         ChangeState(AICharacterState.Escape);
     }
+
+    /// <summary>
+    /// Called by CharLife after a hit: an NPC that knows who it fights (the damage event named the source) fights
+    /// it and strikes back without waiting out the attack delay.
+    /// </summary>
+    public void FigthingOn()
+    {
+        if (attackTarget == null)
+            return;
+
+        Attack(attackTarget);
+        attackTimer = attackDelay;
+    }
     #endregion
 
     void ChangeState(AICharacterState state)

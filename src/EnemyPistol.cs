@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class EnemyPistol : MonoBehaviour {
+public class EnemyPistol : RangedWeapon {
 	public Transform fire;
 	public Transform sparks;
 	public Transform blood;

@@ -7,7 +7,7 @@ using Random = UnityEngine.Random;
 /// Fires a five-ray spread while the root Animator's "KickHand" flag is on, spending one shotgun
 /// shell per shot.
 /// </summary>
-public class ShotGunController : MonoBehaviour
+public class ShotGunController : RangedWeapon
 {
     public Transform fire;
     public Transform sparks;

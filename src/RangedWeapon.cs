@@ -1,0 +1,6 @@
+/// <summary>
+/// A weapon that fires while its carrier's Animator has "KickHand" on.
+/// </summary>
+public class RangedWeapon : Weapon
+{
+}
