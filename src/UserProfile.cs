@@ -1,0 +1,7 @@
+/// <summary>
+/// What the player did in this run of the game.
+/// </summary>
+public static class UserProfile
+{
+	public static bool RewardedVideoShowed;
+}
