@@ -15,8 +15,8 @@ namespace UnityEngine
 		{
 			var now = new HashSet<KeyCode>(held);
 			now.UnionWith(press);
+			frameDown = new HashSet<KeyCode>(now); frameDown.ExceptWith(frameHeld); frameDown.UnionWith(press);
 			press.Clear();
-			frameDown = new HashSet<KeyCode>(now); frameDown.ExceptWith(frameHeld);
 			frameHeld = now;
 		}
 		internal static void Clear()
