@@ -21,6 +21,8 @@ public class LevelsManager : MonoBehaviour
 	public GameObject container;
 
 	private static int currentLevel;
+	// Zero-based game level being played; game level 0 is scene "Level1".
+	public static int CurrentLevel;
 	private static LevelsManager inst;
 	
 	private void Start ()
@@ -121,11 +123,27 @@ public class LevelsManager : MonoBehaviour
 					}
 				}
 
+			TrackLoading (async);
+		}
+
+	public static void LoadGameLevel (int level)
+	{
+		LoadLevel (level + 1);
+		CurrentLevel = level;
+	}
+
+	public static void LoadLevel (string sceneName)
+	{
+		TrackLoading (SceneManager.LoadSceneAsync (sceneName));
+	}
+
+	private static void TrackLoading (AsyncOperation async)
+	{
 			LevelLoadingProgress.async = async;
         
 			// A new tracker object is created on each load to show progress for this operation.
 			GameObject go = new GameObject();
 			go.AddComponent<LevelLoadingProgress>();
 
-		}
+	}
 }
