@@ -15,14 +15,14 @@ namespace UnityEngine
 		public static bool runInBackground { get; set; }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int levelCount { get { return Engine.SceneCount; } }
-		/// <summary>A folder under the system temp dir, unique to this process.</summary>
+		/// <summary>A folder beside the running program, so each program (the example, the tests) keeps its own saves.</summary>
 		public static string persistentDataPath
 		{
 			get
 			{
 				if (dataPath == null)
 				{
-					dataPath = Path.Combine(Path.GetTempPath(), "engine-standin-" + Environment.ProcessId);
+					dataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
 					Directory.CreateDirectory(dataPath);
 				}
 				return dataPath;
