@@ -318,7 +318,7 @@ public class WaypointPlacer : MonoBehaviour {
             // Destroyed waypoints remain in _waypointList as destroyed references, which compare
             // equal to null. This check skips them.
             if (currentWaypoint != null) {
-                foreach (CarWayPoint linkedWaypoint in currentWaypoint.GetComponent<CarWayPoint>().list_otm) {
+                foreach (CarWayPoint linkedWaypoint in currentWaypoint.GetComponent<CarWayPoint>().list_otm.ToArray()) {
                     if (linkedWaypoint.list_otm.Count == 1 && currentWaypoint.GetComponent<CarWayPoint>().list_otm.Count == 1) {
                         RaycastHit hit = new RaycastHit();
                         Vector3 vectorToLinkedPoint = linkedWaypoint.gameObject.transform.position - currentWaypoint.transform.position;

@@ -405,6 +405,26 @@ public class CarTests : EngineTest
         Assert.All(points, p => Assert.True(p.GetComponent<Collider>() == null));
     }
 
+    [Fact]
+    public void PassThroughWaypointsOfAStraightRoadAreReducedAway()
+    {
+        // Three road pieces in a row, 60 long: waypoints at x 0, 20, 40 and 60 in each lane.
+        var corners = Enumerable.Range(0, 3).SelectMany(i => new[] { new Vector3(20 * i, 0, 0), new Vector3(20 * i + 20, 0, 0),
+            new Vector3(20 * i + 20, 0, 14), new Vector3(20 * i, 0, 0), new Vector3(20 * i + 20, 0, 14), new Vector3(20 * i, 0, 14) });
+
+        PlaceSpawnPoints(MeshObject("Roads", corners.ToArray()), MeshObject("Sidewalks"));
+
+        var points = Object.FindObjectsOfType<CarWayPoint>();
+        // The pass-through points at x 40 go in both lanes.
+        Assert.Equal(6, points.Length);
+        Assert.DoesNotContain(points, p => Mathf.Abs(p.transform.position.x - 40) < 0.1f);
+        // What is left still runs round the road: every point links on, and following the links visits them all.
+        var seen = new HashSet<CarWayPoint>();
+        for (var p = points[0]; seen.Add(p); p = Assert.Single(p.list_otm))
+            Assert.NotNull(p);
+        Assert.Equal(points.Length, seen.Count);
+    }
+
     [Theory]
     [InlineData(16, 1)]
     [InlineData(0, 0)]
