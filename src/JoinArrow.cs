@@ -31,9 +31,6 @@ public static class JoinArrow
         GameObject prefab = Resources.Load<GameObject>("Arrow");
         GameObject arrow = Object.Instantiate(prefab, target.position + Vector3.up * height, Quaternion.identity);
         MeshRenderer meshRenderer = arrow.GetComponentInChildren<MeshRenderer>();
-        // A prefab without a material gets one of its own to colour.
-        if (meshRenderer.material == null)
-            meshRenderer.material = new Material();
         meshRenderer.material.color = color == ColorArrow.GREEN ? Color.green : new Color(1, 0, 0, 1);
         arrow.GetComponent<ArrowAnimation>().UpdateNewArrowPosition(target, height);
         return arrow;

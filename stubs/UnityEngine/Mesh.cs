@@ -39,10 +39,10 @@ namespace UnityEngine {
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Material sharedMaterial;
 		[NonSerialized] bool m_OwnMaterial;
-		/// <summary>This renderer's own copy of the shared material, made on first use.</summary>
+		/// <summary>This renderer's own copy of the shared material (a default one if it has none), made on first use.</summary>
 		public Material material {
 			get {
-				if (!m_OwnMaterial && sharedMaterial != null) { sharedMaterial = new Material(sharedMaterial); m_OwnMaterial = true; }
+				if (!m_OwnMaterial) { sharedMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material(); m_OwnMaterial = true; }
 				return sharedMaterial;
 			}
 			set { sharedMaterial = value; m_OwnMaterial = true; }
