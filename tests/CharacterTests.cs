@@ -333,6 +333,30 @@ public class CharacterTests : EngineTest
     }
 
     [Fact]
+    public void WitnessOfATrafficCarHittingSomeoneFleesUntilFarEnough()
+    {
+        var terrain = new GameObject("Terrain");
+        terrain.transform.position = new Vector3(0, -0.5f, 0);
+        terrain.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+        var car = new GameObject("Car");
+        car.AddComponent<CarLife>();
+        car.AddComponent<RCC_CarControllerV3>().AIController = true;
+        var victim = Person(new Vector3(0, 0, 2));
+        var witness = Npc(new Vector3(5, 0, 0));
+        Engine.Frame();
+
+        Life(victim).TakeDamage(10, car);
+        Assert.Equal(AICharacterState.Escape, witness.CurrentState);
+        Assert.Same(car.transform, witness.AttackTarget);
+        Engine.Run(1f);
+        Assert.Equal(3.8f, (witness.transform.position - new Vector3(5, 0, 0)).magnitude, 0); // runs at 0.95
+
+        witness.transform.position = new Vector3(40, 0, 0);
+        Engine.Frame();
+        Assert.Equal(AICharacterState.None, witness.CurrentState);
+    }
+
+    [Fact]
     public void NpcPullsTheDriverOutOfAStoppedCarAndAttacksHim()
     {
         var player = Person(Vector3.zero, true);
