@@ -18,26 +18,11 @@ public class CarTests : EngineTest
         typeof(CharLife).GetField("_difficultyParam", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 1f);
     }
 
-    static void Set(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
-    }
-
     static GameObject Child(GameObject parent, string name, Vector3 position)
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
+        var go = Child(parent, name);
         go.transform.position = position;
         return go;
-    }
-
-    static GameObject Prefab(string name, System.Action<GameObject> build)
-    {
-        var root = new GameObject("PrefabRoot");
-        root.SetActive(false);
-        var go = Child(root, name, Vector3.zero);
-        build(go);
-        return Engine.MakePrefab(go);
     }
 
     static Camera MainCamera(Vector3 position)

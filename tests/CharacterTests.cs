@@ -17,27 +17,6 @@ public class CharacterTests : EngineTest
         typeof(CharLife).GetField("_difficultyParam", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 1f);
     }
 
-    static void Set(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    static GameObject Prefab(string name, System.Action<GameObject> build = null)
-    {
-        var go = Child(new GameObject("PrefabRoot"), name);
-        go.transform.parent.gameObject.SetActive(false);
-        if (build != null)
-            build(go);
-        return Engine.MakePrefab(go);
-    }
-
     /// <summary>A person as the scenes hold one: pivot at the feet, 1.8 tall.</summary>
     static GTAThirdPersonCharacter Person(Vector3 position, bool player = false, float health = 100)
     {

@@ -16,23 +16,11 @@ public class EconomyTests : EngineTest
 
 	static int Gold { get { return AchievementsManager.CurrentGold; } }
 
-	static GameObject Child (GameObject parent, string name)
-	{
-		var go = new GameObject (name);
-		go.transform.SetParent (parent.transform, false);
-		return go;
-	}
-
 	static GameObject Btn (GameObject parent, string name, UnityAction call)
 	{
 		var go = Child (parent, name);
 		go.AddComponent<Button> ().onClick.AddListener (call);
 		return go;
-	}
-
-	static void Set (object o, string field, object value)
-	{
-		o.GetType ().GetField (field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue (o, value);
 	}
 
 	static DialogWindow Dialog { get { return Object.FindObjectOfType<DialogWindow> (); } }

@@ -21,6 +21,28 @@ public abstract class EngineTest : IDisposable
         Reset();
     }
 
+    protected static void Set(object o, string field, object value)
+    {
+        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
+    }
+
+    protected static GameObject Child(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    /// <summary>A prefab asset built under an inactive root, so no life cycle runs while it is made.</summary>
+    protected static GameObject Prefab(string name, Action<GameObject> build = null)
+    {
+        var go = Child(new GameObject("PrefabRoot"), name);
+        go.transform.parent.gameObject.SetActive(false);
+        if (build != null)
+            build(go);
+        return Engine.MakePrefab(go);
+    }
+
     static void Reset()
     {
         Engine.Reset();

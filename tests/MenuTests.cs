@@ -32,13 +32,6 @@ public class MenuTests : EngineTest
     static string Scene => SceneManager.GetActiveScene().name;
     static GameObject Find(string name) => GameObject.Find(name);
 
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
     static GameObject Btn(GameObject parent, string name, UnityAction call)
     {
         var go = Child(parent, name);
@@ -46,8 +39,6 @@ public class MenuTests : EngineTest
         return go;
     }
 
-    static void Set(object o, string field, object value) =>
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
 
     static void Press(KeyCode key)
     {
