@@ -22,7 +22,7 @@ public class LevelsManager : MonoBehaviour
 
 	private static int currentLevel;
 	// Zero-based game level being played; game level 0 is scene "Level1".
-	public static int CurrentLevel;
+	public static int CurrentLevel { get { return currentLevel - 1; } }
 	private static LevelsManager inst;
 	
 	private void Start ()
@@ -129,7 +129,6 @@ public class LevelsManager : MonoBehaviour
 	public static void LoadGameLevel (int level)
 	{
 		LoadLevel (level + 1);
-		CurrentLevel = level;
 	}
 
 	public static void LoadLevel (string sceneName)
