@@ -328,7 +328,6 @@ namespace UnityEngine {
 
 		internal static void ResetState() {
 			s_Pairs.Clear();
-			AudioSource.ResetStatics();
 		}
 	}
 }
