@@ -15,7 +15,6 @@ public class CarTests : EngineTest
     public CarTests()
     {
         new GameObject("NPCEventMaster").AddComponent<NPCEventMaster>();
-        typeof(CharLife).GetField("_difficultyParam", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 1f);
     }
 
     static GameObject Child(GameObject parent, string name, Vector3 position)

@@ -13,8 +13,6 @@ public class CharacterTests : EngineTest
     public CharacterTests()
     {
         new GameObject("NPCEventMaster").AddComponent<NPCEventMaster>();
-        // A fresh run of the game starts at difficulty 1.
-        typeof(CharLife).GetField("_difficultyParam", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 1f);
     }
 
     /// <summary>A person as the scenes hold one: pivot at the feet, 1.8 tall.</summary>

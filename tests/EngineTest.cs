@@ -6,8 +6,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Sets the engine stand-in back before and after each test, and drops the handlers that destroyed objects left on the
-/// game's static events, as a fresh start of the game would.
+/// Sets the engine stand-in back before and after each test, puts the difficulty back to its start and drops the
+/// handlers that destroyed objects left on the game's static events, as a fresh start of the game would.
 /// </summary>
 public abstract class EngineTest : IDisposable
 {
@@ -50,5 +50,7 @@ public abstract class EngineTest : IDisposable
             foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsLiteral && !field.IsInitOnly)
                     field.SetValue(null, null);
+        // A fresh run of the game starts at difficulty 1.
+        typeof(CharLife).GetField("_difficultyParam", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 1f);
     }
 }
