@@ -33,7 +33,7 @@ public class Level : MonoBehaviour
 	{
 		// Levels 1 and below are always open; others read their saved unlock flag.
 		if (levelID > 1)
-						unlocked = LevelsManager.GetStatus (levelID);
+						unlocked = LevelsManager.GetStatus (levelID - 1);
 				else
 						unlocked = true;
 
@@ -41,7 +41,7 @@ public class Level : MonoBehaviour
 		levelLabel.enabled = unlocked;
 
 		if (useStars && unlocked) {
-			int stars = LevelsManager.GetProgress (levelID);
+			int stars = LevelsManager.GetProgress (levelID - 1);
 			// Assumes stars holds at least three images; a saved progress of 2 fills the first
 			// two.
 			for (int i = 0; i < 3; i++)
@@ -57,7 +57,7 @@ public class Level : MonoBehaviour
 	private void OnClick ()
 	{
 		if (unlocked) {
-			MainMenu.Instance.LoadLevel (levelID);
+			MainMenu.Instance.LoadLevel (levelID - 1);
 		}
 	}
 }

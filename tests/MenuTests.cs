@@ -187,8 +187,8 @@ public class MenuTests : EngineTest
     public void LevelsInfoGridCountsFromOneWithSavedStatusAndStars()
     {
         oldGrid = true;
-        LevelsManager.SetStatus(2, true);
-        LevelsManager.SetProgress(2, 3);
+        LevelsManager.SetStatus(1, true);
+        LevelsManager.SetProgress(1, 3);
         StartMenu();
         OpenLevels();
         var levels = new[] { "level1", "level2", "level3" }.Select(n => Find(n).GetComponent<Level>()).ToArray();
@@ -196,6 +196,9 @@ public class MenuTests : EngineTest
         Assert.Equal("2", levels[1].GetComponentInChildren<Text>().text);
         Assert.Equal(new[] { "fill", "fill", "fill" }, levels[1].stars.Select(s => s.sprite.name));
         Assert.Equal("lockImage", levels[2].GetComponent<Image>().sprite.name);
+        Engine.Click(levels[1].gameObject);
+        Engine.Run(1f);
+        Assert.Equal("Level2", Scene);
     }
 
     [Fact]
