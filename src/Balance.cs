@@ -9,8 +9,7 @@ public class Balance : MonoBehaviour
 
     void Start()
     {
-        // GetInt gives 0 when no balance is saved, so the 1000 initializer never survives Start.
-        balance = PlayerPrefs.GetInt("balance");
+        balance = PlayerPrefs.GetInt("balance", balance);
         txt = GetComponent<Text>();
         // Every half second the label is redrawn and the balance saved, so changes made elsewhere
         // show up and persist within 0.5 s.

@@ -160,6 +160,8 @@ public class CasinoController : MonoBehaviour {
     public void Close()
     {
         casinoPanel.gameObject.SetActive(false);
+        if (OnLeaveCasino != null)
+            OnLeaveCasino();
     }
 
     /// <summary>

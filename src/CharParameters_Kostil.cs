@@ -404,9 +404,7 @@ public class CharParameters_Kostil : MonoBehaviour
 		{
 			tpc.staminaParam = max_stamina;
 			tpc.strangthParam = max_strangth;
-			// Unlike the Max_speed setter, this assigns max_speed directly without the square-root
-			// curve.
-			tpc.m_AnimSpeedMultiplier = max_speed;
+			tpc.m_AnimSpeedMultiplier = 1+Mathf.Sqrt((max_speed-1)/2);
 		}
 		if(clf)
 		{

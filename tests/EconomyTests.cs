@@ -157,15 +157,20 @@ public class EconomyTests : EngineTest
 	}
 
 	[Fact]
-	public void Casino_BetAboveGoldIsRefused ()
+	public void Casino_BetAboveGoldIsRefusedAndLeavingFailsTheQuest ()
 	{
 		AchievementsManager.AddGold (50);
 		Casino (1, 1, 1, 1, 1);
+		new GameObject ("Quest").AddComponent<CasinoQuest> ().wonCount = 100;
+		bool? passed = null;
+		GTAQuestSystem.OnQuestCompleted += s => passed = s;
 		controller.errorSound = new AudioClip ();
 		Open ();
 		Engine.Click (play);
 		Engine.Run (8);
 		Assert.Equal (50, Gold);
+		Engine.Click (close);
+		Assert.False (passed);
 		Assert.Same (controller.errorSound, Object.FindObjectOfType<AudioSource> ().lastPlayedClip);
 		Assert.DoesNotContain ("CasinoStartSpinButton", Engine.AnalyticsEvents);
 	}
@@ -207,7 +212,7 @@ public class EconomyTests : EngineTest
 		PlayerPrefs.SetInt ("inventarKnifeWhiteMan", 1);
 		var chp = Player ();
 		Engine.Frame ();
-		Assert.Equal (5, chp.tpc.m_AnimSpeedMultiplier);
+		Assert.Equal (1 + Mathf.Sqrt (2), chp.tpc.m_AnimSpeedMultiplier);
 		Assert.Equal (4, chp.tpc.strangthParam);
 		Assert.Equal (1, chp.tpc.staminaParam);
 		Assert.Equal (200, chp.clf.MaxHealth);
@@ -390,8 +395,9 @@ public class EconomyTests : EngineTest
 	[Fact]
 	public void Patrons_HundredAmmoForHundredBalance ()
 	{
-		PlayerPrefs.SetInt ("balance", 150);
-		PatronsText.patronsCount = 0;
+		// A new game: nothing saved, the balance at its initial value.
+		typeof (Balance).TypeInitializer.Invoke (null, null);
+		var chp = Player (false);
 		var hud = new GameObject ("Hud");
 		var balance = Child (hud, "Balance").AddComponent<Text> ();
 		balance.gameObject.AddComponent<Balance> ();
@@ -399,14 +405,15 @@ public class EconomyTests : EngineTest
 		patrons.gameObject.AddComponent<PatronsText> ();
 		var buy = Btn (hud, "Buy", hud.AddComponent<BayPatrons> ().OnClick);
 		Engine.Frame ();
-		Assert.Equal ("150", balance.text);
+		Assert.Equal ("1000", balance.text);
 
-		Engine.Click (buy);
-		Engine.Click (buy);
+		for (int i = 0; i < 11; i++)
+			Engine.Click (buy);
 		Engine.Run (0.6f);
-		Assert.Equal ("50", balance.text);
-		Assert.Equal (50, PlayerPrefs.GetInt ("balance"));
-		Assert.Equal ("100", patrons.text);
+		Assert.Equal ("0", balance.text);
+		Assert.Equal (0, PlayerPrefs.GetInt ("balance"));
+		Assert.Equal (1000, chp.InventarPatronsShotgun);
+		Assert.Equal ("1000", patrons.text);
 	}
 
 	[Fact]
