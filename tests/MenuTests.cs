@@ -424,11 +424,12 @@ public class MenuTests : EngineTest
         var text = ui.GetComponentInChildren<Text>();
         Engine.Run(0.35f);
         Assert.StartsWith("ta", text.text);
-        ui.NextStepButton();
+        var next = ui.transform.Find("Next").gameObject;
+        Engine.Click(next);
         Engine.Run(2f);
         Assert.Equal("bye", text.text);
 
-        ui.NextStepButton();
+        Engine.Click(next);
         Engine.Frame();
         Assert.Null(Object.FindObjectOfType<TalkingUI>());
         Assert.Equal("Rig", Camera.main.transform.parent.name);
