@@ -22,6 +22,7 @@ public class AICharacter : MonoBehaviour
     private Vector3 followPoint;
     private Transform tform;
     private Transform[] patrolPoints;
+    private int patrolIndex;
 
     float getoutTimer;
 
@@ -127,7 +128,14 @@ public class AICharacter : MonoBehaviour
         {
             if (patrolPoints.Length > 0)
             {
+                if ((tform.position - patrolPoints[patrolIndex].position).magnitude < 1)
+                    patrolIndex = (patrolIndex + 1) % patrolPoints.Length;
+                MoveToPoint(patrolPoints[patrolIndex].position, walkSpeed);
             }
+        }
+        else if (currentState == AICharacterState.None)
+        {
+            tpc.Move(Vector3.zero, false, false);
         }
         else if (currentState == AICharacterState.Follow)
         {
@@ -432,6 +440,7 @@ public class AICharacter : MonoBehaviour
     {
         followPoint = Vector3.zero;
         patrolPoints = points;
+        patrolIndex = 0;
         ChangeState(AICharacterState.Patrol);
     }
 
@@ -449,12 +458,13 @@ public class AICharacter : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by CharLife after a hit: an NPC that knows who it fights (the damage event named the source) fights
+    /// Called by CharLife after a hit: an NPC that knows who it fights (the damage event named the source) and does
+    /// not flee fights
     /// it and strikes back without waiting out the attack delay.
     /// </summary>
     public void FigthingOn()
     {
-        if (attackTarget == null)
+        if (attackTarget == null || currentState == AICharacterState.Escape)
             return;
 
         Attack(attackTarget);

@@ -54,10 +54,12 @@ public class DestroyableObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Death can fire repeatedly: each hit at zero health calls DestroyObject again.
+    /// Death comes once a life: a hit at zero health changes nothing until RestoreHealth.
     /// </summary>
     public virtual void TakeDamage(float damage)
     {
+        if (currentHealth <= 0)
+            return;
         currentHealth -= damage;
 
         if (currentHealth <= 0)

@@ -20,6 +20,8 @@ public class FootPassangersGenerator : MonoBehaviour
 
     private List<Transform> pointsToSpawn = new List<Transform>();
 
+    private Coroutine spawnCoroutine;
+
 
     protected virtual void Start()
     {
@@ -115,7 +117,7 @@ public class FootPassangersGenerator : MonoBehaviour
                 spawnedObjects.RemoveAt(i);
                 i--;
             }
-            else if (Vector3.Distance(spawnedObjects[i].position, Camera.main.transform.position) > spawnDistance)
+            else if (Vector3.Distance(spawnedObjects[i].position, Camera.main.transform.position) > destroyDistance)
             {
                 if (spawnedObjects[i] != null)
                 {
@@ -255,14 +257,13 @@ public class FootPassangersGenerator : MonoBehaviour
         {
             return;
         }
-        // Each SpawnObjects() call makes a new enumerator, so StopCoroutine with it does not halt
-        // the running coroutine.
-        StopCoroutine(SpawnObjects());
-        StartCoroutine(SpawnObjects());
+        StopGenerate();
+        spawnCoroutine = StartCoroutine(SpawnObjects());
     }
 
     public virtual void StopGenerate()
     {
-        StopCoroutine(SpawnObjects());
+        if (spawnCoroutine != null)
+            StopCoroutine(spawnCoroutine);
     }
 }

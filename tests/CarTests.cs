@@ -246,13 +246,14 @@ public class CarTests : EngineTest
         Assert.Empty(Object.FindObjectsOfType<StayCar>());
     }
 
-    static void Walkers(params Vector3[] points)
+    static FootPassangersGenerator Walkers(params Vector3[] points)
     {
         var gen = new GameObject("Walkers").AddComponent<FootPassangersGenerator>();
         gen.enableOnStart = true;
         gen.limit = 1;
         foreach (var p in points)
             Child(gen.gameObject, "Point", p);
+        return gen;
     }
 
     [Fact]
@@ -261,7 +262,7 @@ public class CarTests : EngineTest
         var cam = MainCamera(Vector3.zero);
         var spawned = new List<CharLife>();
         NPCEventMaster.Instance.OnNPCSpawned += spawned.Add;
-        Walkers(new Vector3(0, 0, -10));
+        var gen = Walkers(new Vector3(0, 0, -10));
 
         Engine.Frame();
         var npc = Assert.Single(spawned);
@@ -270,9 +271,16 @@ public class CarTests : EngineTest
         Engine.Frame();
         Assert.Equal(100f, npc.CurrentHealth);
 
+        cam.transform.position = new Vector3(0, 0, 100); // 110 away: beyond spawning, within destroyDistance 120
+        Engine.Run(1f);
+        Assert.True(npc != null);
+
         cam.transform.position = new Vector3(0, 0, 500);
         Engine.Run(1f);
         Assert.True(npc == null);
+        gen.StopGenerate();
+        cam.transform.position = Vector3.zero;
+        Engine.Run(1f);
         Assert.Single(spawned);
     }
 

@@ -225,6 +225,8 @@ public class CharacterTests : EngineTest
         Engine.Frame();
 
         Life(player).TakeDamage(150);
+        Life(player).TakeDamage(10); // a hit on the dead changes nothing: one death
+        Assert.Single(Engine.AnalyticsEvents, e => e == "PlayerDied");
         Engine.Run(2.9f);
         Assert.Equal(GameMenu.State.Normal, menu.state);
         Engine.Run(0.2f);
@@ -251,6 +253,19 @@ public class CharacterTests : EngineTest
 
         Engine.Frame(); // hit, it strikes back at once
         Assert.Equal(90, Life(player).currentHealth, 3);
+    }
+
+    [Fact]
+    public void AHitStandardNpcSometimesFleesInstead()
+    {
+        var player = Person(Vector3.zero, true);
+        var npc = Npc(new Vector3(0, 0, 1));
+        Engine.Frame();
+
+        Random.InitState(14); // the next draw takes the one-in-ten flight
+        player.Attake(1);
+        Assert.Equal(AICharacterState.Escape, npc.CurrentState);
+        Assert.Same(player.transform, npc.AttackTarget);
     }
 
     [Theory]
@@ -287,7 +302,7 @@ public class CharacterTests : EngineTest
     }
 
     [Fact]
-    public void NeutralNpcWandersOverTheTerrainAndFollowsWhenTold()
+    public void NeutralNpcWandersOverTheTerrainFollowsPatrolsAndStopsWhenTold()
     {
         var terrain = new GameObject("Terrain");
         terrain.transform.position = new Vector3(0, -0.5f, 0);
@@ -306,6 +321,20 @@ public class CharacterTests : EngineTest
         Engine.Run(1f);
         Near(walked + new Vector3(2, 0, 0), npc.transform.position);
         Assert.Equal(AICharacterState.Follow, npc.CurrentState);
+
+        var here = npc.transform.position;
+        var first = new GameObject("First").transform;
+        first.position = here + new Vector3(0, 0, 1.5f);
+        var second = new GameObject("Second").transform;
+        second.position = here + new Vector3(0, 0, -20);
+        npc.Patrol(new[] { first, second });
+        Engine.Run(1f); // a quarter second to within 1 of the first point, then on to the second
+        Assert.Equal(-2, Body(npc).velocity.z, 3);
+        Assert.Equal(-0.96f, npc.transform.position.z - here.z, 1);
+
+        npc.Stop();
+        Engine.Run(1f);
+        Near(Vector3.zero, Body(npc).velocity);
     }
 
     [Fact]
@@ -484,6 +513,14 @@ public class CharacterTests : EngineTest
         Engine.SetKey(KeyCode.LeftShift, true);
         Engine.Run(1f);
         Assert.Equal(6, player.transform.position.x, 3);
+        Assert.Equal(0.95f, player.staminaParam, 2);
+
+        // A half-pace walk sideways regains stamina too.
+        Engine.SetKey(KeyCode.LeftShift, false);
+        Engine.SetAxis("Vertical", 0);
+        Engine.SetAxis("Horizontal", -0.5f);
+        Engine.Run(1f);
+        Assert.Equal(1f, player.staminaParam, 2);
     }
 
     [Theory]

@@ -64,7 +64,7 @@ namespace UnityStandardAssets.Characters.ThirdPerson
 
         void FixedUpdate()
         {
-            if (m_MoveAmount > WalkSpeed || m_Striking)
+            if ((m_MoveAmount > WalkSpeed && !Mathf.Approximately(m_MoveAmount, WalkSpeed)) || m_Striking)
                 staminaParam -= StaminaSpend * Time.fixedDeltaTime;
             else
                 staminaParam += StaminaRegain * Time.fixedDeltaTime;
