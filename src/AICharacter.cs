@@ -459,8 +459,7 @@ public class AICharacter : MonoBehaviour
 
     /// <summary>
     /// Called by CharLife after a hit: an NPC that knows who it fights (the damage event named the source) and does
-    /// not flee fights
-    /// it and strikes back without waiting out the attack delay.
+    /// not flee fights it and strikes back without waiting out the attack delay.
     /// </summary>
     public void FigthingOn()
     {
