@@ -34,17 +34,7 @@ public class CarTests : EngineTest
 
     static GameObject Player(Vector3 position)
     {
-        var go = new GameObject("Player");
-        go.tag = "Player";
-        go.transform.position = position;
-        go.AddComponent<Rigidbody>();
-        var capsule = go.AddComponent<CapsuleCollider>();
-        capsule.center = new Vector3(0, 0.9f, 0);
-        capsule.height = 1.8f;
-        go.AddComponent<Animator>();
-        go.AddComponent<CharLife>();
-        go.AddComponent<RagdollHelper>();
-        go.AddComponent<GTAThirdPersonCharacter>();
+        var go = Person(position, true).gameObject;
         go.AddComponent<GTAThirdPersonUserControl>();
         go.AddComponent<CharParameters_Kostil>();
         return go;

@@ -14,23 +14,6 @@ public class CharacterTests : EngineTest
         new GameObject("NPCEventMaster").AddComponent<NPCEventMaster>();
     }
 
-    /// <summary>A person as the scenes hold one: pivot at the feet, 1.8 tall.</summary>
-    static GTAThirdPersonCharacter Person(Vector3 position, bool player = false, float health = 100)
-    {
-        var go = new GameObject(player ? "Player" : "NPC");
-        if (player)
-            go.tag = "Player";
-        go.transform.position = position;
-        go.AddComponent<Rigidbody>();
-        var capsule = go.AddComponent<CapsuleCollider>();
-        capsule.center = new Vector3(0, 0.9f, 0);
-        capsule.height = 1.8f;
-        go.AddComponent<Animator>();
-        go.AddComponent<CharLife>().MaxHealth = health;
-        go.AddComponent<RagdollHelper>();
-        return go.AddComponent<GTAThirdPersonCharacter>();
-    }
-
     static AICharacter Npc(Vector3 position, int fraction = 0, float health = 100)
     {
         var ai = Person(position, false, health).gameObject.AddComponent<AICharacter>();

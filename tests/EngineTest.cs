@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityStandardAssets.Characters.ThirdPerson;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -31,6 +32,23 @@ public abstract class EngineTest : IDisposable
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
         return go;
+    }
+
+    /// <summary>A person as the scenes hold one: pivot at the feet, 1.8 tall.</summary>
+    protected static GTAThirdPersonCharacter Person(Vector3 position, bool player = false, float health = 100)
+    {
+        var go = new GameObject(player ? "Player" : "NPC");
+        if (player)
+            go.tag = "Player";
+        go.transform.position = position;
+        go.AddComponent<Rigidbody>();
+        var capsule = go.AddComponent<CapsuleCollider>();
+        capsule.center = new Vector3(0, 0.9f, 0);
+        capsule.height = 1.8f;
+        go.AddComponent<Animator>();
+        go.AddComponent<CharLife>().MaxHealth = health;
+        go.AddComponent<RagdollHelper>();
+        return go.AddComponent<GTAThirdPersonCharacter>();
     }
 
     /// <summary>A prefab asset built under an inactive root, so no life cycle runs while it is made.</summary>
