@@ -246,6 +246,14 @@ public class AICharacter : MonoBehaviour
                         }
                     }
                     getoutTimer = 0.0f;
+                    // Nobody sat in the car: the driver left it on their own.
+                    if (currentState == AICharacterState.GetOutFromCar)
+                    {
+                        if (attackTarget)
+                            Attack(attackTarget);
+                        else
+                            ChangeState(previousState);
+                    }
                 }
             }
             else
@@ -446,8 +454,10 @@ public class AICharacter : MonoBehaviour
 
     public void GetOutFromCar(RCC_CarControllerV3 target)
     {
+        var driver = attackTarget;
         followTarget = target.transform;
         ChangeState(AICharacterState.GetOutFromCar);
+        attackTarget = driver;
     }
 
     public void Escape(Transform target)

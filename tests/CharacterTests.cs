@@ -344,16 +344,24 @@ public class CharacterTests : EngineTest
         Assert.Equal(AICharacterState.None, witness.CurrentState);
     }
 
+    /// <summary>A stopped car at (0, 0, 10) with a seat, and an NPC 3 units beside it.</summary>
+    static AICharacter NpcBesideACar(out RCC_CarControllerV3 controller, out SitInCarController seat)
+    {
+        var car = new GameObject("Car");
+        car.transform.position = new Vector3(0, 0, 10);
+        car.AddComponent<Rigidbody>();
+        controller = car.AddComponent<RCC_CarControllerV3>();
+        seat = Child(car, "Seat").AddComponent<SitInCarController>();
+        return Npc(new Vector3(3, 0, 10));
+    }
+
     [Fact]
     public void NpcPullsTheDriverOutOfAStoppedCarAndAttacksHim()
     {
         var player = Person(Vector3.zero, true);
-        var car = new GameObject("Car");
-        car.transform.position = new Vector3(0, 0, 10);
-        car.AddComponent<Rigidbody>();
-        var controller = car.AddComponent<RCC_CarControllerV3>();
-        var seat = Child(car, "Seat").AddComponent<SitInCarController>();
-        var npc = Npc(new Vector3(3, 0, 10));
+        RCC_CarControllerV3 controller;
+        SitInCarController seat;
+        var npc = NpcBesideACar(out controller, out seat);
         Engine.Frame();
 
         player.SitInCar(seat);
@@ -368,6 +376,25 @@ public class CharacterTests : EngineTest
         Assert.Null(player.transform.parent);
         Assert.True(player.GetComponent<Collider>().enabled);
         Near(new Vector3(-2, 0, 10), player.transform.position);
+        Assert.Equal(AICharacterState.Attack, npc.CurrentState);
+        Assert.Same(player.transform, npc.AttackTarget);
+    }
+
+    [Fact]
+    public void NpcAttackingADriverWhoLeavesTheCarHimselfAttacksHimOnFoot()
+    {
+        var player = Person(Vector3.zero, true);
+        RCC_CarControllerV3 controller;
+        SitInCarController seat;
+        var npc = NpcBesideACar(out controller, out seat);
+        Engine.Frame();
+
+        player.SitInCar(seat);
+        npc.Attack(player.transform);
+        Engine.Frame();
+        Assert.Equal(AICharacterState.GetOutFromCar, npc.CurrentState);
+        player.SitInCar(null);
+        Engine.Run(3.1f);
         Assert.Equal(AICharacterState.Attack, npc.CurrentState);
         Assert.Same(player.transform, npc.AttackTarget);
     }
