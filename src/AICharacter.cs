@@ -122,7 +122,10 @@ public class AICharacter : MonoBehaviour
                 followPoint = GetWayPoint(tform.forward);
             }
 
-            MoveToPoint(followPoint, walkSpeed);
+            if (followPoint != Vector3.zero)
+                MoveToPoint(followPoint, walkSpeed);
+            else
+                tpc.Move(Vector3.zero, false, false);
         }
         else if (currentState == AICharacterState.Patrol)
         {
@@ -283,7 +286,10 @@ public class AICharacter : MonoBehaviour
                     followPoint = GetWayPoint(tform.forward);
                 }
                     
-                MoveToPoint(followPoint, runSpeed);
+                if (followPoint != Vector3.zero)
+                    MoveToPoint(followPoint, runSpeed);
+                else
+                    tpc.Move(Vector3.zero, false, false);
             }
             else
             {
