@@ -13,14 +13,16 @@ public class TalkingUI : MonoBehaviour
     #region static methods
 
     static TalkingUI _instance;
+    static TalkingWithNPC _starter;
     /// <summary>
     /// Only one talking UI exists at a time; a second Show while one is open is ignored.
     /// </summary>
-    public static void Show()
+    public static void Show(TalkingWithNPC talkingWithNPC)
     {
         if (_instance != null)
         { return; }
 
+        _starter = talkingWithNPC;
         _instance = Instantiate(Resources.Load<TalkingUI>("TalkingUI"));
 
         UIManager.SetToFront(_instance.GetComponent<Canvas>());
@@ -31,7 +33,7 @@ public class TalkingUI : MonoBehaviour
     //Event method
     void Awake()
     {
-        _talkingWithNPC = FindObjectOfType<TalkingWithNPC>();
+        _talkingWithNPC = _starter;
     }
     void OnEnable()
     {

@@ -54,7 +54,7 @@ public class TalkingWithNPC : MonoBehaviour
             if (_steps.Count == 0)
             { return; }
 
-            TalkingUI.Show();
+            TalkingUI.Show(this);
 
             StartTalking();
         }
@@ -74,6 +74,8 @@ public class TalkingWithNPC : MonoBehaviour
     {
         if (_steps.Count == 0)
         { return; }
+
+        _stepID = 0;
 
         if (OnStartTalking != null)
         { OnStartTalking.Invoke(); }
@@ -120,7 +122,7 @@ public class TalkingWithNPC : MonoBehaviour
 
     /// <summary>
     /// Plays step _stepID and advances; once every step has been shown, the next call ends the talk
-    /// instead. _stepID is never reset here, so a reused trigger ends immediately.
+    /// instead. StartTalking sets _stepID back to the first step.
     /// </summary>
     public void NextStep()
     {

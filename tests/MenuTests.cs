@@ -440,6 +440,28 @@ public class MenuTests : EngineTest
         Assert.True(t == null);
     }
 
+    [Fact]
+    public void EachEntryTalksWithTheNpcEnteredFromTheFirstStep()
+    {
+        GameObject player;
+        var first = BuildTalk("Player", 2, false, out player);
+        var t = Object.Instantiate(first, new Vector3(0, 0, -20), Quaternion.identity);
+        for (int talk = 0; talk < 2; talk++)
+        {
+            player.transform.position = t.transform.position;
+            Engine.Frame();
+            var ui = Object.FindObjectOfType<TalkingUI>();
+            Engine.Run(0.35f);
+            Assert.StartsWith("ta", ui.GetComponentInChildren<Text>().text);
+            Engine.Click(ui.transform.Find("Next").gameObject);
+            Engine.Click(ui.transform.Find("Next").gameObject);
+            Engine.Frame();
+            Assert.Null(Object.FindObjectOfType<TalkingUI>());
+            player.transform.position = new Vector3(0, 0, 40);
+            Engine.Frame();
+        }
+    }
+
     [Theory]
     [InlineData("Player", 0)]
     [InlineData("Untagged", 2)]
