@@ -25,11 +25,13 @@ public class CasinoQuest : MonoBehaviour
     {
         CasinoController.Instance.OnWonMoney -= WonMoney;
         CasinoController.Instance.OnLostMoney -= LostMoney;
+        CasinoController.Instance.OnLeaveCasino -= LeaveCasino;
     }
     void OnDestroy()
     {
         CasinoController.Instance.OnWonMoney -= WonMoney;
         CasinoController.Instance.OnLostMoney -= LostMoney;
+        CasinoController.Instance.OnLeaveCasino -= LeaveCasino;
     }
 
     void Update()

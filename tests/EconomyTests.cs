@@ -162,8 +162,10 @@ public class EconomyTests : EngineTest
 		AchievementsManager.AddGold (50);
 		Casino (1, 1, 1, 1, 1);
 		new GameObject ("Quest").AddComponent<CasinoQuest> ().wonCount = 100;
+		new GameObject ("Disabled").AddComponent<CasinoQuest> ().enabled = false;
 		bool? passed = null;
-		GTAQuestSystem.OnQuestCompleted += s => passed = s;
+		int ended = 0;
+		GTAQuestSystem.OnQuestCompleted += s => { passed = s; ended++; };
 		controller.errorSound = new AudioClip ();
 		Open ();
 		Engine.Click (play);
@@ -171,6 +173,7 @@ public class EconomyTests : EngineTest
 		Assert.Equal (50, Gold);
 		Engine.Click (close);
 		Assert.False (passed);
+		Assert.Equal (1, ended);
 		Assert.Same (controller.errorSound, Object.FindObjectOfType<AudioSource> ().lastPlayedClip);
 		Assert.DoesNotContain ("CasinoStartSpinButton", Engine.AnalyticsEvents);
 	}
