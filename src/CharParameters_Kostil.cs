@@ -403,6 +403,7 @@ public class CharParameters_Kostil : MonoBehaviour
 		if(tpc)
 		{
 			tpc.staminaParam = max_stamina;
+			tpc.staminaMaxParam = max_stamina;
 			tpc.strangthParam = max_strangth;
 			tpc.m_AnimSpeedMultiplier = 1+Mathf.Sqrt((max_speed-1)/2);
 		}
@@ -412,13 +413,17 @@ public class CharParameters_Kostil : MonoBehaviour
 			clf.RestoreHealth();
 		}
 
-		// Adds the handler every Awake without removing it, so a reloaded scene adds another
-		// handler.
+		// OnDestroy removes the handler, so a reloaded scene keeps one.
 		AchievementsManager.OnLevelUp += AchievementsManager_OnLevelUp;
 		// Checks for changes every second after a 10-second delay.
 		InvokeRepeating("SaveParams", 10, 1);
 
     }
+
+	void OnDestroy()
+	{
+		AchievementsManager.OnLevelUp -= AchievementsManager_OnLevelUp;
+	}
 
 	void Update()
 	{
@@ -441,12 +446,12 @@ public class CharParameters_Kostil : MonoBehaviour
     }
 
 	/// <summary>
-	/// Each level-up gives 2 spendable points; setting the field directly skips onChangeExpirence.
+	/// Each level-up gives 2 spendable points, announced through onChangeExpirence.
 	/// </summary>
 	void AchievementsManager_OnLevelUp(int level)
 	{
 		AddExp(0);
-		expirencePoints+=2;
+		ExpirencePoints+=2;
 
         SaveParams();
     }

@@ -244,6 +244,10 @@ public class EconomyTests : EngineTest
 		Assert.Equal (2, again.ExpirencePoints);
 		Assert.Equal (300, again.clf.MaxHealth);
 		Assert.Equal (2, again.tpc.staminaParam);
+		Assert.Equal (2, again.tpc.staminaMaxParam);
+		again.AddExp (1000);
+		Assert.Equal (4, again.ExpirencePoints);
+		Assert.Equal (2, chp.ExpirencePoints);
 	}
 
 	[Theory]

@@ -55,13 +55,6 @@ namespace UnityStandardAssets.Characters.ThirdPerson
             m_Ragdoll = GetComponentInChildren<RagdollHelper>();
         }
 
-        void Start()
-        {
-            // CharParameters_Kostil gives the stamina in its Awake; what the character starts with is its full stamina.
-            if (staminaMaxParam < staminaParam)
-                staminaMaxParam = staminaParam;
-        }
-
         void FixedUpdate()
         {
             if ((m_MoveAmount > WalkSpeed && !Mathf.Approximately(m_MoveAmount, WalkSpeed)) || m_Striking)
