@@ -12,8 +12,13 @@ public class ExplosionDamage : MonoBehaviour
     void Awake()
     {
         Collider[] smth = Physics.OverlapSphere(transform.position, explosionRange);
+        // A car or body of several colliders is hurt once, through the first of them found.
+        var hurt = new System.Collections.Generic.List<Transform>();
         for (int x = 0; x < smth.Length; x++)
         {
+            if (hurt.Contains(smth[x].transform.root))
+                continue;
+            hurt.Add(smth[x].transform.root);
             if (smth[x].transform.root.GetComponent<CarLife>())
             {
                 // Damage falls off with distance: cars take explosionDamage*4/d, so 100 damage at

@@ -88,6 +88,7 @@ public class CharacterTests : EngineTest
         var car = new GameObject("Car");
         car.transform.position = new Vector3(2, 0, 0);
         car.AddComponent<BoxCollider>();
+        Child(car, "Door").AddComponent<BoxCollider>();
         var carLife = car.AddComponent<CarLife>();
         carLife.MaxHealth = 1000;
         var npc = Person(new Vector3(-2, 0, 0));
