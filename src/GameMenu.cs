@@ -32,6 +32,7 @@ public class GameMenu : MonoBehaviour
 	private int progress;
 
 	private bool won = false;
+	private bool ending = false;
 	
 	public int addReplaysAmount=0;
 	private int replaysAmount;
@@ -284,8 +285,8 @@ public class GameMenu : MonoBehaviour
 
 	public void OnEnd (bool _won, int goldAward = 0, int xpAward = 0, int progress = -1)
 	{
-		// Guards against ending twice; once Complete, further calls keep the first result.
-		if (state == State.Complete)
+		// Guards against ending twice; once the end is under way or Complete, further calls keep the first result.
+		if (state == State.Complete || ending)
 			return;
 		
 		gold = goldAward;
@@ -316,6 +317,7 @@ public class GameMenu : MonoBehaviour
 			}
 		}
 
+		ending = true;
 		StartCoroutine (WaitForEndGame(_won));
 	}
 	

@@ -301,6 +301,7 @@ public class MenuTests : EngineTest
     {
         var g = StartLevel(0);
         g.OnEnd(true, 100, 1500);
+        g.OnEnd(true, 100, 1500);
         Assert.True(LevelsManager.GetStatus(1));
         Assert.Equal(100, AchievementsManager.CurrentGold);
         Assert.Equal(1500, AchievementsManager.CurrentXP);
