@@ -187,12 +187,11 @@ public class GameMenu : MonoBehaviour
 		MediatorUnityAnalytics.ClickButton ("onMenu");
 
 		LevelsManager.LoadLevel ("Menu");
-		// State becomes Loading before the test below, so that test never sees ReplayRequest here.
-		ChangeState (State.Loading);
 
 		if (state == State.ReplayRequest && (AdsManager.Instance != null)) {
 			AdsManager.Instance.ShowInterstitial ();
 		}
+		ChangeState (State.Loading);
 	}
 
 
