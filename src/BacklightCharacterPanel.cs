@@ -28,6 +28,10 @@ public class BacklightCharacterPanel : MonoBehaviour
     private void OnDisable()
     {
         AchievementsManager.OnLevelUp -= ChangeLevelUp;
+        // The flash stops with this script, so the next level-up starts a new one.
+        if (CurrentCoroutine != null)
+            StopCoroutine(CurrentCoroutine);
+        CurrentCoroutine = null;
     }
 
     void Start()
