@@ -33,7 +33,7 @@ public class LevelsManager : MonoBehaviour
 		
 		// Each level needs its own scene plus the menu scene; if there are too few, the count is
 		// reduced to fit the build.
-		if (!onlyOneLvlsScene && LevelsCount > SceneManager.sceneCountInBuildSettings+1) {
+		if (!onlyOneLvlsScene && LevelsCount > SceneManager.sceneCountInBuildSettings-1) {
 			Debug.LogError ("ERROR: 'LevelsCount > Application.levelCount + 1'");
 			LevelsCount = levelsCount = SceneManager.sceneCountInBuildSettings - 1;
 		}
@@ -100,8 +100,9 @@ public class LevelsManager : MonoBehaviour
 		
 		int ID;
 		// Takes the level number from the scene name after its first five characters, so "Level12"
-		// gives 12; a name that does not parse gives 0.
-		Int32.TryParse (SceneManager.GetActiveScene().name.Substring (5), out ID);
+		// gives 12; a name that does not parse, or is shorter, gives 0.
+		string name = SceneManager.GetActiveScene().name;
+		Int32.TryParse (name.Substring (Math.Min (5, name.Length)), out ID);
 		return ID;
 	}
 
