@@ -174,12 +174,9 @@ public class CharLife : DestroyableObject, IFire
             _difficultyParam = Mathf.Clamp(_difficultyParam * 0.8f, 0.3f, 2f);
             GameMenu.Instance.OnEnd(false, 0,0,-1);
 
-            // A new handler is added on every player death, so each replay restores health once
-            // per earlier death too.
-            GameMenu.Instance.OnReplaySuccess += delegate
-            {
-                RestoreHealth();
-            };
+            // One handler, however often the player dies: each replay restores health once.
+            GameMenu.Instance.OnReplaySuccess -= RestoreHealth;
+            GameMenu.Instance.OnReplaySuccess += RestoreHealth;
         }
         else if (money)
         {
