@@ -15,6 +15,9 @@ public class NPCEventListener : MonoBehaviour
 
     void OnDestroy()
     {
+        // The master may already be destroyed when this listener is destroyed.
+        if (NPCEventMaster.Instance == null)
+            return;
         NPCEventMaster.Instance.OnNPCSpawned -= OnNPCSpawned;
         NPCEventMaster.Instance.OnNPCDamaged -= OnNPCDamaged;
         NPCEventMaster.Instance.OnNPCDied -= OnNPCDied;
