@@ -377,7 +377,7 @@ public class WaypointPlacer : MonoBehaviour {
             }
             if (triangle.MaxSide.sideLength > 23f && 
                 !Physics.Raycast(triangle.MaxSide.firstPoint + (triangle.MaxSide.secondPoint - triangle.MaxSide.firstPoint) * 0.5f + Vector3.up * 1000, Vector3.down, 999.99f)) {
-                GameObject carObj = (GameObject)Instantiate(_carSpawnPlacePrefab, triangle.MaxSide.firstPoint + (triangle.MaxSide.secondPoint - triangle.MaxSide.firstPoint) * 0.5f + 0.5f * Vector3.up * _footpassangerSpawnPlacePrefab.transform.lossyScale.y, Quaternion.identity);
+                GameObject carObj = (GameObject)Instantiate(_carSpawnPlacePrefab, triangle.MaxSide.firstPoint + (triangle.MaxSide.secondPoint - triangle.MaxSide.firstPoint) * 0.5f + 0.5f * Vector3.up * _carSpawnPlacePrefab.transform.lossyScale.y, Quaternion.identity);
                 carObj.transform.SetParent(_carPlacesContainer.transform);
                 carObj.name = string.Format("carSpawnPoint{0}", carObj.transform.localPosition);
                 _carSpawnPlacesList.Add(carObj);
