@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Registers its object with JoinArrow once, then removes this component; the quest-complete
-/// handler no longer runs after that.
+/// Registers its object with JoinArrow once, then removes this component, unless it stays to remove
+/// the object when a quest completes.
 /// </summary>
 public class TargetArrowCar : MonoBehaviour
 {
@@ -13,8 +13,8 @@ public class TargetArrowCar : MonoBehaviour
     void Start()
     {
         JoinArrow.TargetArrowCar(this.gameObject, type, isBigCar);
-        // Destroying the component fires OnDisable, which unsubscribes from OnQuestCompleted.
-        Destroy(this);
+        if (!destroyIsQuestComplete)
+            Destroy(this);
     }
 
     void OnEnable()
