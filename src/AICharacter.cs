@@ -21,7 +21,7 @@ public class AICharacter : MonoBehaviour
     private Transform followTarget;
     private Vector3 followPoint;
     private Transform tform;
-    private Transform[] patrolPoints;
+    private Transform[] patrolPoints = new Transform[0];
     private int patrolIndex;
 
     float getoutTimer;
