@@ -8,7 +8,7 @@ using UnityStandardAssets.Characters.ThirdPerson;
 using Xunit;
 
 /// <summary>
-/// Jobs 10 (cars), 11 (pedestrians), 12 (waypoint placer) and 13 (fire rescue quest).
+/// Cars, pedestrians, the waypoint placer and the fire rescue quest.
 /// </summary>
 public class CarTests : EngineTest
 {

@@ -5,7 +5,7 @@ using UnityStandardAssets.Characters.ThirdPerson;
 using Xunit;
 
 /// <summary>
-/// Jobs 5 (health and damage), 6 (player death and revive), 7 (NPC behaviour), 8 (weapons) and 9 (moving and camera).
+/// Health and damage, player death and revive, NPC behaviour, weapons, moving and camera.
 /// </summary>
 public class CharacterTests : EngineTest
 {
@@ -46,7 +46,7 @@ public class CharacterTests : EngineTest
     static CharLife Life(Component c) { return c.GetComponent<CharLife>(); }
     static Rigidbody Body(Component c) { return c.GetComponent<Rigidbody>(); }
 
-    // ---- Job 5: health and damage ----
+    // ---- health and damage ----
 
     [Fact]
     public void PlayerBeatsAnNpcToDeath()
@@ -160,7 +160,7 @@ public class CharacterTests : EngineTest
         Assert.Equal(50, life.currentHealth, 2);
     }
 
-    // ---- Job 6: player death and revive ----
+    // ---- player death and revive ----
 
     static GameMenu Menu(int replays)
     {
@@ -218,7 +218,7 @@ public class CharacterTests : EngineTest
         Assert.True(menu.endPanel.activeSelf);
     }
 
-    // ---- Job 7: NPC behaviour ----
+    // ---- NPC behaviour ----
 
     [Fact]
     public void HitNpcFightsBackAndWitnessesJoinIn()
@@ -418,7 +418,7 @@ public class CharacterTests : EngineTest
         Assert.Equal(-3, FractionMap.Instance.GetRelation(NPCFraction.StandartNPC, NPCFraction.StandartNPC));
     }
 
-    // ---- Job 8: weapons ----
+    // ---- weapons ----
 
     [Fact]
     public void ShotgunFiresFivePelletsSpendsAShellAndTheVictimKnowsTheShooter()
@@ -503,7 +503,7 @@ public class CharacterTests : EngineTest
         Assert.Equal(speed, Body(npc).velocity.magnitude, 3);
     }
 
-    // ---- Job 9: moving and camera ----
+    // ---- moving and camera ----
 
     [Fact]
     public void UserControlRunsTheCharacterCameraRelativeAndShiftWalks()

@@ -6,7 +6,7 @@ using UnityStandardAssets.Characters.ThirdPerson;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 (casino), 2 (character stats), 3 (skill points), 4 (shop and ammo), 14 (restore spots) and 18 (small parts).
+/// Casino, character stats, skill points, shop and ammo, restore spots and small parts.
 /// </summary>
 public class EconomyTests : EngineTest
 {
@@ -91,7 +91,7 @@ public class EconomyTests : EngineTest
 		Engine.Frame ();
 	}
 
-	// Job 1
+	// Casino
 	[Fact]
 	public void Casino_BetSpinPayAdDoubleAndQuest ()
 	{
@@ -205,7 +205,7 @@ public class EconomyTests : EngineTest
 		Assert.Equal (1000, Gold);
 	}
 
-	// Job 2
+	// Character stats
 	[Fact]
 	public void CharParameters_LoadApplySaveAndOKey ()
 	{
@@ -263,7 +263,7 @@ public class EconomyTests : EngineTest
 		Assert.Equal (points, PlayerPrefs.GetInt ("expirencePointsWhiteMan"));
 	}
 
-	// Job 3
+	// Skill points
 	static BuySkillPoint Skill ()
 	{
 		var go = new GameObject ("Skill");
@@ -324,7 +324,7 @@ public class EconomyTests : EngineTest
 		Assert.Equal (message, Notice);
 	}
 
-	// Job 4
+	// Shop and ammo
 	static GameObject ShopItem (GameObject shop, string tovar)
 	{
 		var item = Child (shop, tovar);
@@ -437,7 +437,7 @@ public class EconomyTests : EngineTest
 		Assert.False (offer.activeSelf);
 	}
 
-	// Job 14
+	// Restore spots
 	static T Spot<T> (string message) where T : Component
 	{
 		var spot = new GameObject ("Spot");
@@ -547,7 +547,7 @@ public class EconomyTests : EngineTest
 		Assert.Equal (yes ? 1 : 0, viewed);
 	}
 
-	// Job 18
+	// Small parts
 	[Fact]
 	public void Backlight_FlashesOnLevelUpUntilStopped ()
 	{

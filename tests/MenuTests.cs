@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 15 (main menu, level grids, loading progress), 16 (game menu) and 17 (talking with an NPC).
+/// Main menu, level grids and loading progress, game menu, talking with an NPC.
 /// </summary>
 public class MenuTests : EngineTest
 {
@@ -152,7 +152,7 @@ public class MenuTests : EngineTest
         Engine.Frame();
     }
 
-    // Job 15
+    // Main menu
 
     [Fact]
     public void PlayShowsTheSavedGridAndAnUnlockedLevelLoadsWithProgress()
@@ -294,7 +294,7 @@ public class MenuTests : EngineTest
         Assert.Equal("SOLDEDEX", Scene);
     }
 
-    // Job 16
+    // Game menu
 
     [Fact]
     public void WinUnlocksTheNextLevelAwardsAndShowsTheEndPanelAfterTheDelay()
@@ -375,7 +375,7 @@ public class MenuTests : EngineTest
         Assert.Equal(debug, g.endPanel.activeSelf);
     }
 
-    // Job 17
+    // Talking with an NPC
 
     TalkingWithNPC BuildTalk(string playerTag, int steps, bool destroyAfterEnd, out GameObject player)
     {
