@@ -70,8 +70,7 @@ public class BuySkillPoint : MonoBehaviour
     /// </summary>
     private int GetCoin(int x)
     {
-        var t = (float) x;
-        var y = _a * Mathf.Pow(t, _q) + _b * t + _c;
+        var y = _a * Mathf.Pow(x, _q) + _b * x + _c;
 
         return (int) y;
     }

@@ -48,7 +48,7 @@ public class EnemyPistol : RangedWeapon {
 					if(hit.rigidbody.transform.root.GetComponent<CharLife>())
 					{
 						hit.rigidbody.transform.root.GetComponent<CharLife>().TakeDamage(50);
-						trans = Instantiate(blood, hit.point, new Quaternion()) as Transform; 
+						trans = Instantiate(blood, hit.point, new Quaternion());
 						Destroy(trans.gameObject,.5f);
 					}
 					if(hit.rigidbody != null)
@@ -59,7 +59,7 @@ public class EnemyPistol : RangedWeapon {
 				// alone.
 				if(trans == null)
 				{
-					trans = Instantiate(sparks, hit.point, new Quaternion()) as Transform; 
+					trans = Instantiate(sparks, hit.point, new Quaternion());
 					Destroy(trans.gameObject,.3f);
 				}	
 			}

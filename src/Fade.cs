@@ -12,7 +12,7 @@ public class Fade : MonoBehaviour {
 	private Color defaultColor;
 
 	void Start () {
-		image = GetComponentInChildren<Image>() as Image;
+		image = GetComponentInChildren<Image>();
 		timeLeft = fadeDuration;
     image.color = startColor;
     defaultColor = image.color;

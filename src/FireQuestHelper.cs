@@ -45,7 +45,7 @@ public class FireQuestHelper : MonoBehaviour {
 	{
 		var prefab = NpcAsset.Instance.GetRandomNpc(NpcTypes.NpcType.footPassangers);
 
-		var pedes_free = (Transform)Transform.Instantiate (prefab, capsuleCollider.transform.position, capsuleCollider.transform.rotation);
+		var pedes_free = Transform.Instantiate (prefab, capsuleCollider.transform.position, capsuleCollider.transform.rotation);
 		var npc = pedes_free.gameObject;
 		npc.AddComponent<FollowToPlayerNPC>();
 		npc.AddComponent<IsDieThenQuestFail>();

@@ -27,7 +27,6 @@ public class GTAUtility : MonoBehaviour
         float squareRadiuse = radiuse * radiuse;
         for (int i = 0, length = listTransform.Count; i < length; i++)
         {
-            Transform car = listTransform[i];
             if (((targetPoint - listTransform[i].position).sqrMagnitude) <= squareRadiuse)
             {
                 return true;

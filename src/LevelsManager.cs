@@ -52,7 +52,7 @@ public class LevelsManager : MonoBehaviour
 		// Buttons are numbered from 1 to levelsCount inclusive.
 		for (int i = 1; i <= levelsCount; i++)
 		{
-			Level button = Instantiate (buttonPrefab) as Level; 
+			Level button = Instantiate (buttonPrefab); 
 			button.transform.SetParent (container.transform,false); 
 			button.transform.localScale = new Vector3 (1,1,1); 
 			button.name = "level" + i.ToString (); 

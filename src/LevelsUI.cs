@@ -24,7 +24,7 @@ public class LevelsUI : MonoBehaviour
 		// Zero-based IDs from 0 to LevelsCount - 1; names are one-based.
 		for (int i = 0; i < LevelsManager.LevelsCount; i++)
 		{
-			LevelButton button = Instantiate (buttonPrefab) as LevelButton; 
+			LevelButton button = Instantiate (buttonPrefab); 
 			button.transform.SetParent (container.transform,false); 
 			button.transform.localScale = new Vector3 (1,1,1); 
 			button.name = "level" + (i+1).ToString (); 

@@ -113,13 +113,13 @@ public class WaypointPlacer : MonoBehaviour {
                 // downward ray on layer 4 skips a spot that already holds a waypoint, so shared
                 // triangle edges do not produce duplicates.
                 if (!Physics.Raycast(triangle.MinSide.firstPoint + (triangle.MinSide.secondPoint - triangle.MinSide.firstPoint) * 0.8f / 3 + Vector3.up * 50, Vector3.down, 100, 1 << 4)) {
-                    GameObject wayPointObj = (GameObject)Instantiate(_trafficWayPointPrefab, triangle.MinSide.firstPoint + (triangle.MinSide.secondPoint - triangle.MinSide.firstPoint) * 0.8f / 3 + 0.5f * Vector3.up * _trafficWayPointPrefab.transform.lossyScale.x, Quaternion.identity);
+                    GameObject wayPointObj = Instantiate(_trafficWayPointPrefab, triangle.MinSide.firstPoint + (triangle.MinSide.secondPoint - triangle.MinSide.firstPoint) * 0.8f / 3 + 0.5f * Vector3.up * _trafficWayPointPrefab.transform.lossyScale.x, Quaternion.identity);
                     wayPointObj.transform.SetParent(_waypointsContainer.transform);
                     wayPointObj.name = string.Format("trafficWayPoint{0}", wayPointObj.transform.localPosition);
                     _waypointList.Add(wayPointObj);
                 }
                 if (!Physics.Raycast(triangle.MinSide.firstPoint + (triangle.MinSide.secondPoint - triangle.MinSide.firstPoint) * 2.2f / 3 + Vector3.up * 50, Vector3.down, 100, 1 << 4)) {
-                    GameObject wayPointObj1 = (GameObject)Instantiate(_trafficWayPointPrefab, triangle.MinSide.firstPoint + (triangle.MinSide.secondPoint - triangle.MinSide.firstPoint) * 2.2f / 3 + 0.5f * Vector3.up * _trafficWayPointPrefab.transform.lossyScale.x, Quaternion.identity);
+                    GameObject wayPointObj1 = Instantiate(_trafficWayPointPrefab, triangle.MinSide.firstPoint + (triangle.MinSide.secondPoint - triangle.MinSide.firstPoint) * 2.2f / 3 + 0.5f * Vector3.up * _trafficWayPointPrefab.transform.lossyScale.x, Quaternion.identity);
                     wayPointObj1.transform.SetParent(_waypointsContainer.transform);
                     wayPointObj1.name = string.Format("trafficWayPoint{0}", wayPointObj1.transform.localPosition);
                     _waypointList.Add(wayPointObj1);
@@ -370,14 +370,14 @@ public class WaypointPlacer : MonoBehaviour {
             // edge midpoint.
             if (triangle.MaxSide.sideLength > 14f && triangle.MaxSide.sideLength < 23 &&
                 !Physics.Raycast(triangle.MaxSide.firstPoint + (triangle.MaxSide.secondPoint - triangle.MaxSide.firstPoint) * 0.5f + Vector3.up * 1000, Vector3.down, 999.99f)) {
-                GameObject footpassangerObj = (GameObject)Instantiate(_footpassangerSpawnPlacePrefab, triangle.MaxSide.firstPoint + (triangle.MaxSide.secondPoint - triangle.MaxSide.firstPoint) * 0.5f + 0.5f * Vector3.up * _footpassangerSpawnPlacePrefab.transform.lossyScale.x, Quaternion.identity);
+                GameObject footpassangerObj = Instantiate(_footpassangerSpawnPlacePrefab, triangle.MaxSide.firstPoint + (triangle.MaxSide.secondPoint - triangle.MaxSide.firstPoint) * 0.5f + 0.5f * Vector3.up * _footpassangerSpawnPlacePrefab.transform.lossyScale.x, Quaternion.identity);
                 footpassangerObj.transform.SetParent(_footpassangerSpawnPointsContainer.transform);
                 footpassangerObj.name = string.Format("footpassangerSpawnPoint{0}", footpassangerObj.transform.localPosition);
                 _footpassangersSpawnPointsList.Add(footpassangerObj);
             }
             if (triangle.MaxSide.sideLength > 23f && 
                 !Physics.Raycast(triangle.MaxSide.firstPoint + (triangle.MaxSide.secondPoint - triangle.MaxSide.firstPoint) * 0.5f + Vector3.up * 1000, Vector3.down, 999.99f)) {
-                GameObject carObj = (GameObject)Instantiate(_carSpawnPlacePrefab, triangle.MaxSide.firstPoint + (triangle.MaxSide.secondPoint - triangle.MaxSide.firstPoint) * 0.5f + 0.5f * Vector3.up * _carSpawnPlacePrefab.transform.lossyScale.y, Quaternion.identity);
+                GameObject carObj = Instantiate(_carSpawnPlacePrefab, triangle.MaxSide.firstPoint + (triangle.MaxSide.secondPoint - triangle.MaxSide.firstPoint) * 0.5f + 0.5f * Vector3.up * _carSpawnPlacePrefab.transform.lossyScale.y, Quaternion.identity);
                 carObj.transform.SetParent(_carPlacesContainer.transform);
                 carObj.name = string.Format("carSpawnPoint{0}", carObj.transform.localPosition);
                 _carSpawnPlacesList.Add(carObj);
@@ -485,11 +485,11 @@ public class WaypointPlacer : MonoBehaviour {
             }
 
             public static bool operator <(Side side1, Side side2) {
-                return side1.sideLength < side2.sideLength ? true : false;
+                return side1.sideLength < side2.sideLength;
             }
 
             public static bool operator >(Side side1, Side side2) {
-                return side1.sideLength > side2.sideLength ? true : false;
+                return side1.sideLength > side2.sideLength;
             }
         }
     }
