@@ -173,10 +173,10 @@ public class FollowToPlayerNPC : MonoBehaviour
 
 	void OnDrawGizmos()
 	{
-		Gizmos.color = new Color(0, 1, 0, 1f);
+		Gizmos.color = Color.green;
 		// Green marks the start radius, red the max radius.
 		Gizmos.DrawWireSphere(transform.position, startFollowRadius);
-		Gizmos.color = new Color(1, 0, 0, 1f);
+		Gizmos.color = Color.red;
 		Gizmos.DrawWireSphere(transform.position, maxFollowRadius);
 	}
 }

@@ -31,7 +31,7 @@ public static class JoinArrow
         GameObject prefab = Resources.Load<GameObject>("Arrow");
         GameObject arrow = Object.Instantiate(prefab, target.position + Vector3.up * height, Quaternion.identity);
         MeshRenderer meshRenderer = arrow.GetComponentInChildren<MeshRenderer>();
-        meshRenderer.material.color = color == ColorArrow.GREEN ? Color.green : new Color(1, 0, 0, 1);
+        meshRenderer.material.color = color == ColorArrow.GREEN ? Color.green : Color.red;
         arrow.GetComponent<ArrowAnimation>().UpdateNewArrowPosition(target, height);
         return arrow;
     }

@@ -54,7 +54,7 @@ public class LevelsManager : MonoBehaviour
 		{
 			Level button = Instantiate (buttonPrefab); 
 			button.transform.SetParent (container.transform,false); 
-			button.transform.localScale = new Vector3 (1,1,1); 
+			button.transform.localScale = Vector3.one; 
 			button.name = "level" + i.ToString (); 
 			button.levelID = i; 
 		}
