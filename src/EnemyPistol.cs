@@ -5,11 +5,11 @@ public class EnemyPistol : RangedWeapon {
 	public Transform sparks;
 	public Transform blood;
 	
-	float t1;
+	float shotTimer;
 	AudioSource aud;
 	Animator antr;
 	bool is_on;
-	float intr = 0.5f;
+	float shotInterval = 0.5f;
 	
 	void Start(){
 		antr = transform.root.GetComponent<Animator> ();
@@ -22,12 +22,12 @@ public class EnemyPistol : RangedWeapon {
 	/// </summary>
 	void Update () {
 		Switch (antr.GetBool("KickHand"));
-		t1+= Time.deltaTime;
+		shotTimer+= Time.deltaTime;
 		if(!is_on) return;
 		// The timer keeps running while off, so the first shot after switching on can come
-		// immediately; with intr 0.5 the rate is two shots per second.
-		if(t1 > intr){
-			t1 = 0;
+		// immediately; with shotInterval 0.5 the rate is two shots per second.
+		if(shotTimer > shotInterval){
+			shotTimer = 0;
 			aud.Stop();
 			aud.Play();
 			
@@ -70,9 +70,9 @@ public class EnemyPistol : RangedWeapon {
 		fire.gameObject.SetActive(false);
 	}
 	
-	void Switch(bool bv){
-		if(bv == is_on) return;
-		if(bv) On();
+	void Switch(bool on){
+		if(on == is_on) return;
+		if(on) On();
 		else Off();
 	}
 	

@@ -12,15 +12,15 @@ public class ShotGunController : RangedWeapon
     public Transform fire;
     public Transform sparks;
     public Transform blood;
-    float t1;
+    float shotTimer;
     AudioSource aud;
     Animator antr;
 
     /// <summary>
-    /// Seconds between shots; t1 keeps counting while the gun is off, so the first shot can come at
+    /// Seconds between shots; shotTimer keeps counting while the gun is off, so the first shot can come at
     /// once.
     /// </summary>
-    float intr = 0.5f;
+    float shotInterval = 0.5f;
     bool is_on;
 
     // Use this for initialization
@@ -37,16 +37,16 @@ public class ShotGunController : RangedWeapon
         PatronsText.patronsCount = CharParameters_Kostil.inst.InventarPatronsShotgun;
 
         Switch( antr.GetBool( "KickHand" ) );
-        t1 += Time.deltaTime;
+        shotTimer += Time.deltaTime;
 
         if ( !is_on )
             return;
 
-        if ( t1 > intr )
+        if ( shotTimer > shotInterval )
         {
             // The timer resets before the ammo check, so with no shells the next attempt waits
             // another full interval.
-            t1 = 0;
+            shotTimer = 0;
 
             if ( CharParameters_Kostil.inst.InventarPatronsShotgun <= 0 )
                 return;
@@ -81,7 +81,7 @@ public class ShotGunController : RangedWeapon
     /// </summary>
     void Drob(Vector3 start_, Vector3 dir)
     {
-        Transform formula_obj = null;
+        Transform bloodObj = null;
         RaycastHit hit;
         if (Physics.Raycast(start_, dir, out hit, 100f))
         {
@@ -90,15 +90,15 @@ public class ShotGunController : RangedWeapon
                 if (hit.rigidbody.transform.root.GetComponent<CharLife>())
                 {
                     hit.rigidbody.transform.root.GetComponent<CharLife>().TakeDamage( 30, gameObject, 0.2f );
-                    formula_obj = Instantiate( blood, hit.point, Quaternion.identity );
-                    Destroy( formula_obj.gameObject, 0.5f );
+                    bloodObj = Instantiate( blood, hit.point, Quaternion.identity );
+                    Destroy( bloodObj.gameObject, 0.5f );
                 }
                 if ( hit.rigidbody != null )
                     hit.rigidbody.AddForce((-transform.right * 1f).normalized * 10000);
             }
             // Sparks appear only when no blood was spawned, meaning on any hit that is not a
             // CharLife.
-            if (formula_obj == null)
+            if (bloodObj == null)
             {
                 Transform obj = Instantiate( sparks, hit.point, Quaternion.identity );
                 Destroy( obj.gameObject, 0.3f );
@@ -114,12 +114,12 @@ public class ShotGunController : RangedWeapon
     /// <summary>
     /// Calls On or Off only when the state changes.
     /// </summary>
-    void Switch(bool bv)
+    void Switch(bool on)
     {
-        if (bv == is_on)
+        if (on == is_on)
             return;
 
-        if (bv)
+        if (on)
         {
             On();
         }
