@@ -54,7 +54,7 @@ public class AICharacter : MonoBehaviour
     /// </summary>
     bool canAttack { get { return attackTimer >= attackDelay&& tpc.staminaParam > .1f; } }
     bool HasWeapon { get { return tpc.currentWeapon != null; } }
-    bool RangedWeapon { get { return tpc.currentWeapon as RangedWeapon != null; } }
+    bool HasRangedWeapon { get { return tpc.currentWeapon as RangedWeapon != null; } }
 
 
     void Awake()
@@ -157,7 +157,7 @@ public class AICharacter : MonoBehaviour
             // state.
             if (attackTarget == null)
             {
-                if (RangedWeapon)
+                if (HasRangedWeapon)
                     tpc.StopAttake();
                 ChangeState(previousState);
                 return;
@@ -177,7 +177,7 @@ public class AICharacter : MonoBehaviour
             {
                 distanceToTarget = Vector3.Distance(tform.position, attackTarget.position);
 
-                if (!RangedWeapon)
+                if (!HasRangedWeapon)
                 {
                     if (distanceToTarget <= meleeAttackDistance)
                     {
@@ -237,8 +237,8 @@ public class AICharacter : MonoBehaviour
 
                 if (!ragdoll.ragdolled && followTarget.GetComponent<Rigidbody>().velocity.magnitude < 5 && getoutTimer >= getoutDelay)
                 {
-                    var charLifeArray = FindObjectsOfType<GTAThirdPersonCharacter>();
-                    foreach (var item in charLifeArray)
+                    var characters = FindObjectsOfType<GTAThirdPersonCharacter>();
+                    foreach (var item in characters)
                     {
                         // Every character seated in that car is ejected and becomes the attack
                         // target. The last one found wins.
@@ -369,7 +369,7 @@ public class AICharacter : MonoBehaviour
             // Only damage from cars without AI control triggers a response.
             if (damageSourceCar && !damageSourceCarController.AIController)
             {
-                if (this.RangedWeapon)
+                if (this.HasRangedWeapon)
                     Attack(damageSourceCar.transform);
                 else
                     GetOutFromCar(damageSourceCarController);
@@ -395,7 +395,7 @@ public class AICharacter : MonoBehaviour
                 }
                 if (damageSourceCar)
                 {
-                    if (this.RangedWeapon)
+                    if (this.HasRangedWeapon)
                         Attack(damageSourceCar.transform);
                     else
                     {
@@ -499,7 +499,7 @@ public class AICharacter : MonoBehaviour
         if (state != AICharacterState.Attack)
         {
             attackTarget = null;
-            if (RangedWeapon)
+            if (HasRangedWeapon)
                 tpc.StopAttake();
         }
         currentState = state;
