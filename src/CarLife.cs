@@ -52,8 +52,8 @@ public class CarLife : DestroyableObject
 
             if (c.contacts[0].otherCollider.GetComponent<Rigidbody>())
             {
-                Vector3 hitDir = c.contacts[0].otherCollider.GetComponent<Rigidbody>().velocity - GetComponent<Rigidbody>().velocity;
-                damageFromCollision = hitDir.magnitude * c.contacts[0].otherCollider.GetComponent<Rigidbody>().mass / 1000f;
+                Vector3 hitVelocity = c.contacts[0].otherCollider.GetComponent<Rigidbody>().velocity - GetComponent<Rigidbody>().velocity;
+                damageFromCollision = hitVelocity.magnitude * c.contacts[0].otherCollider.GetComponent<Rigidbody>().mass / 1000f;
             }
             else
                 damageFromCollision = GetComponent<Rigidbody>().velocity.magnitude / 2;

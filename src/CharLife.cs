@@ -9,7 +9,7 @@ public class CharLife : DestroyableObject, IFire
 {
     #region static
     public static List<CharLife> charlifes = new List<CharLife>();
-    public static List<Transform> charls = new List<Transform>();
+    public static List<Transform> charTransforms = new List<Transform>();
 
     /// <summary>
     /// Shared by all characters; persisted to PlayerPrefs when the player object is destroyed and
@@ -60,13 +60,13 @@ public class CharLife : DestroyableObject, IFire
 
         added = false;
 
-        count = charls.Count;
+        count = charTransforms.Count;
 
         for (int i = 0; i < count; i++)
         {
-            if (charls[i] == null)
+            if (charTransforms[i] == null)
             {
-                charls[i] = transform;
+                charTransforms[i] = transform;
                 added = true;
                 break;
             }
@@ -74,7 +74,7 @@ public class CharLife : DestroyableObject, IFire
 
         if (!added)
         {
-            charls.Add(transform);
+            charTransforms.Add(transform);
         }
     }
 
@@ -83,8 +83,8 @@ public class CharLife : DestroyableObject, IFire
         if (charlifes.Contains(this))
             charlifes.Remove(this);
 
-        if (charls.Contains(transform))
-            charls.Remove(transform);
+        if (charTransforms.Contains(transform))
+            charTransforms.Remove(transform);
     }
 
     #region IFire
@@ -259,8 +259,8 @@ public class CharLife : DestroyableObject, IFire
 
             if (c.contacts[0].otherCollider.transform.root.GetComponent<Rigidbody>())
             {
-                Vector3 hitDir = c.contacts[0].otherCollider.transform.root.GetComponent<Rigidbody>().velocity;
-                damageFromCollision = hitDir.magnitude * c.contacts[0].otherCollider.transform.root.GetComponent<Rigidbody>().mass / 1000f;
+                Vector3 hitVelocity = c.contacts[0].otherCollider.transform.root.GetComponent<Rigidbody>().velocity;
+                damageFromCollision = hitVelocity.magnitude * c.contacts[0].otherCollider.transform.root.GetComponent<Rigidbody>().mass / 1000f;
             }
             else
                 damageFromCollision = GetComponent<Rigidbody>().velocity.magnitude / 2;

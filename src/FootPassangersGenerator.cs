@@ -191,7 +191,7 @@ public class FootPassangersGenerator : MonoBehaviour
             return false;
         }
         bool isCharsNear = GTAUtility.CheckSpaceIsFree(targetPoint, 5f,
-                CharLife.charls);
+                CharLife.charTransforms);
         if (isCharsNear)
         {
             return false;

@@ -147,7 +147,7 @@ public class Generator : MonoBehaviour
             if ((position - cameraPosition).sqrMagnitude < spawnDistance * spawnDistance &&
                 (!GTAUtility.TransformInViewport(point, cam) || Physics.Linecast(cameraPosition, position, Physics.AllLayers, QueryTriggerInteraction.Ignore)) &&
                 !GTAUtility.CheckSpaceIsFree(position, freeRadius, RCC_CarControllerV3.listCarControllers) &&
-                !GTAUtility.CheckSpaceIsFree(position, freeRadius, CharLife.charls) &&
+                !GTAUtility.CheckSpaceIsFree(position, freeRadius, CharLife.charTransforms) &&
                 !GTAUtility.CheckSpaceIsFree(position, freeRadius, spawnedObjects))
             {
                 points.Add(point);
