@@ -40,9 +40,9 @@ public class CarEnterBtn_Kostil : MonoBehaviour
 
         // A parked StayCar is swapped for the vehicle SwitchCar2 returns, and the camera and event
         // use that vehicle.
-        var tself = car.GetComponent<StayCar>();
-        if (tself)
-            target = SwitchCar.instance.SwitchCar2(tself.transform, tself.ID);
+        var stayCar = car.GetComponent<StayCar>();
+        if (stayCar)
+            target = SwitchCar.instance.SwitchCar2(stayCar.transform, stayCar.ID);
 
         RCC_Camera.Instance.SetPlayerCar(target.gameObject);
         RCC_Camera.Instance.enabled = true;

@@ -75,7 +75,7 @@ public class CasinoUI : MonoBehaviour {
         MediatorUnityAnalytics.CasinoWonMoney(count);
     }
 
-    void OnLostMoney(int count, int sessiconCount)
+    void OnLostMoney(int count, int sessionCount)
     {
         UpdateMoneyText();
         wonText.text = "-" + count.ToString();

@@ -55,9 +55,9 @@ public class CinimaTrigger : MonoBehaviour
     {
         AMenu.mInstance.showVedio();
 
-        UnityStandardAssets.Characters.ThirdPerson.GTAThirdPersonCharacter carryingThrust = CharParameters_Kostil.inst.GetComponent<UnityStandardAssets.Characters.ThirdPerson.GTAThirdPersonCharacter>();
+        UnityStandardAssets.Characters.ThirdPerson.GTAThirdPersonCharacter gTAThirdPersonCharacter = CharParameters_Kostil.inst.GetComponent<UnityStandardAssets.Characters.ThirdPerson.GTAThirdPersonCharacter>();
         CharLife charLife = CharParameters_Kostil.inst.GetComponent<CharLife>();
-        if (charLife != null && carryingThrust != null)
+        if (charLife != null && gTAThirdPersonCharacter != null)
         {
             if (this.restoreHealth)
             {
@@ -66,7 +66,7 @@ public class CinimaTrigger : MonoBehaviour
 
             if (this.restoreStamina)
             {
-                carryingThrust.staminaParam = carryingThrust.staminaMaxParam;
+                gTAThirdPersonCharacter.staminaParam = gTAThirdPersonCharacter.staminaMaxParam;
             }
         }
 

@@ -11,24 +11,24 @@ public class ExplosionDamage : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        Collider[] smth = Physics.OverlapSphere(transform.position, explosionRange);
+        Collider[] colliders = Physics.OverlapSphere(transform.position, explosionRange);
         // A car or body of several colliders is hurt once, through the first of them found.
         var hurt = new System.Collections.Generic.List<Transform>();
-        for (int x = 0; x < smth.Length; x++)
+        for (int x = 0; x < colliders.Length; x++)
         {
-            if (hurt.Contains(smth[x].transform.root))
+            if (hurt.Contains(colliders[x].transform.root))
                 continue;
-            hurt.Add(smth[x].transform.root);
-            if (smth[x].transform.root.GetComponent<CarLife>())
+            hurt.Add(colliders[x].transform.root);
+            if (colliders[x].transform.root.GetComponent<CarLife>())
             {
                 // Damage falls off with distance: cars take explosionDamage*4/d, so 100 damage at
                 // 2 units gives 200. A collider exactly at the centre divides by zero.
-                smth[x].transform.root.GetComponent<CarLife>().TakeDamage(explosionDamage * 4 / Vector3.Distance(smth[x].transform.position, transform.position));
+                colliders[x].transform.root.GetComponent<CarLife>().TakeDamage(explosionDamage * 4 / Vector3.Distance(colliders[x].transform.position, transform.position));
             }
-            if (smth[x].transform.root.GetComponent<CharLife>())
+            if (colliders[x].transform.root.GetComponent<CharLife>())
             {
                 // Characters take a quarter of the car formula, e.g. 100 at 2 units gives 50.
-                smth[x].transform.root.GetComponent<CharLife>().TakeDamage(explosionDamage / Vector3.Distance(smth[x].transform.position, transform.position), gameObject, 1);
+                colliders[x].transform.root.GetComponent<CharLife>().TakeDamage(explosionDamage / Vector3.Distance(colliders[x].transform.position, transform.position), gameObject, 1);
             }
         }
     }

@@ -21,8 +21,8 @@ public class FireQuestHelper : MonoBehaviour {
 			if (!item)
 				continue;
 
-			var fpn = item.GetComponent<FollowToPlayerNPC>();
-			if (fpn.stageNPC == FollowToPlayerNPC.STAGE.FOLLOW)
+			var followToPlayer = item.GetComponent<FollowToPlayerNPC>();
+			if (followToPlayer.stageNPC == FollowToPlayerNPC.STAGE.FOLLOW)
 			{
 				if (!markEndPoint.enabled)
 					markEndPoint.enabled = true;
@@ -45,8 +45,8 @@ public class FireQuestHelper : MonoBehaviour {
 	{
 		var prefab = NpcAsset.Instance.GetRandomNpc(NpcTypes.NpcType.footPassangers);
 
-		var pedes_free = Transform.Instantiate (prefab, capsuleCollider.transform.position, capsuleCollider.transform.rotation);
-		var npc = pedes_free.gameObject;
+		var pedestrian = Transform.Instantiate (prefab, capsuleCollider.transform.position, capsuleCollider.transform.rotation);
+		var npc = pedestrian.gameObject;
 		npc.AddComponent<FollowToPlayerNPC>();
 		npc.AddComponent<IsDieThenQuestFail>();
 		npc.AddComponent<IsQuestCompleteThenDestroyGO>();
@@ -58,7 +58,7 @@ public class FireQuestHelper : MonoBehaviour {
 		// the marker height.
 		if (Physics.Raycast(capsuleCollider.transform.position, -Vector3.up, out hit, 10f))
 		{
-			pedes_free.position = hit.point;
+			pedestrian.position = hit.point;
 		}
 
 		return npc.GetComponent<AICharacter>();
@@ -88,9 +88,9 @@ public class FireQuestHelper : MonoBehaviour {
 		var otherNPC = col.transform.root.GetComponent<AICharacter>();
 		if (otherNPC && npcs.Contains(otherNPC))
 		{
-			var npcFtpm = otherNPC.GetComponent<FollowToPlayerNPC>();
+			var followToPlayer = otherNPC.GetComponent<FollowToPlayerNPC>();
 			// Only a following NPC counts as rescued.
-			if (npcFtpm.stageNPC == FollowToPlayerNPC.STAGE.FOLLOW)
+			if (followToPlayer.stageNPC == FollowToPlayerNPC.STAGE.FOLLOW)
 			{
 				var isDieThenQuestFail = otherNPC.GetComponent<IsDieThenQuestFail>();
 				// The death watcher goes first so destroying the NPC cannot fail the quest.

@@ -7,10 +7,10 @@ public class GTAUtility : MonoBehaviour
     {
         // Screen-space check in pixels; z > 0 rejects points behind the camera, whose projected x
         // and y can still fall on screen.
-        Vector3 viewportMin = cam.WorldToScreenPoint(t.position);
-        if (viewportMin.z > 0 && // it is in front of the camera
-                        viewportMin.x > 0 && viewportMin.x < Screen.width && // it is within the horizontal space
-                        viewportMin.y > 0 && viewportMin.y < Screen.height) // it is within the vertical space
+        Vector3 screenPoint = cam.WorldToScreenPoint(t.position);
+        if (screenPoint.z > 0 && // it is in front of the camera
+                        screenPoint.x > 0 && screenPoint.x < Screen.width && // it is within the horizontal space
+                        screenPoint.y > 0 && screenPoint.y < Screen.height) // it is within the vertical space
         {
             return true;
         }

@@ -59,10 +59,10 @@ public class WaypointPlacer : MonoBehaviour {
         // Colliders on layer 16 are disabled for the whole run and re-enabled at the end. This
         // keeps them from blocking the downward placement rays, which otherwise would skip any
         // spot they cover.
-        Collider[] ccccds = (Collider[])FindObjectsOfType(typeof(Collider));
+        Collider[] colliders = (Collider[])FindObjectsOfType(typeof(Collider));
         List<GameObject> listToActivate = new List<GameObject>();
 
-        foreach (Collider col in ccccds) {
+        foreach (Collider col in colliders) {
             if(col.gameObject.layer == 16) {
                 listToActivate.Add(col.gameObject);
             }
@@ -292,16 +292,16 @@ public class WaypointPlacer : MonoBehaviour {
         }
     }
 
-    private void LinkTwoWaypoints(GameObject fromArray, GameObject to, bool inverse = false) {
-        // Links are one-way. With inverse set, the edge runs from 'to' back to 'fromArray'
+    private void LinkTwoWaypoints(GameObject fromWaypoint, GameObject to, bool inverse = false) {
+        // Links are one-way. With inverse set, the edge runs from 'to' back to 'fromWaypoint'
         // instead. A link that already exists is never added twice.
         if (!inverse) {
-            if (!fromArray.GetComponent<CarWayPoint>().list_otm.Contains(to.GetComponent<CarWayPoint>())) {
-                fromArray.GetComponent<CarWayPoint>().list_otm.Add(to.GetComponent<CarWayPoint>());
+            if (!fromWaypoint.GetComponent<CarWayPoint>().list_otm.Contains(to.GetComponent<CarWayPoint>())) {
+                fromWaypoint.GetComponent<CarWayPoint>().list_otm.Add(to.GetComponent<CarWayPoint>());
             }
         } else {
-            if (!to.GetComponent<CarWayPoint>().list_otm.Contains(fromArray.GetComponent<CarWayPoint>())) {
-                to.GetComponent<CarWayPoint>().list_otm.Add(fromArray.GetComponent<CarWayPoint>());
+            if (!to.GetComponent<CarWayPoint>().list_otm.Contains(fromWaypoint.GetComponent<CarWayPoint>())) {
+                to.GetComponent<CarWayPoint>().list_otm.Add(fromWaypoint.GetComponent<CarWayPoint>());
             }
         }
 
