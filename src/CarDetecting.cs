@@ -25,10 +25,10 @@ public class CarDetecting : MonoBehaviour
         }
         else
         {
-            var RCC_Controller = RCC_CarControllerV3.CompareDistanceToCar(m_transform.position, 3.5f);
+            var controller = RCC_CarControllerV3.CompareDistanceToCar(m_transform.position, 3.5f);
             // Other cars offer entry only when nearly stopped (speed under 1) and not part of a
             // CarRacing.
-            if (RCC_Controller && RCC_Controller.GetComponentInParent<Rigidbody>().velocity.magnitude < 1 && !RCC_Controller.GetComponentInParent<CarRacing>())
+            if (controller && controller.GetComponentInParent<Rigidbody>().velocity.magnitude < 1 && !controller.GetComponentInParent<CarRacing>())
                 GTAUIManager.inst.IsCarEnterBtnActive = true;
             else
                 GTAUIManager.inst.IsCarEnterBtnActive = false;

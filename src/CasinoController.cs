@@ -90,11 +90,11 @@ public class CasinoController : MonoBehaviour {
             centerElementsNumbers[count] = int.Parse(element.name);
             count++;
         }
-        var gr = centerElementsNumbers.GroupBy(v => v);
+        var groups = centerElementsNumbers.GroupBy(v => v);
 
         // Each symbol group pays separately, e.g. bet 100 with a pair and a triple pays 150 and
         // 200.
-        foreach (var item in gr)
+        foreach (var item in groups)
         {
             int wonMoney = 0;
 
