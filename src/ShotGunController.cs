@@ -33,9 +33,6 @@ public class ShotGunController : RangedWeapon
     // Update is called once per frame
     void Update()
     {
-        // Pushes the shell count to the HUD every frame, even while not firing.
-        PatronsText.patronsCount = CharParameters_Kostil.inst.InventarPatronsShotgun;
-
         Switch( antr.GetBool( "KickHand" ) );
         shotTimer += Time.deltaTime;
 
