@@ -134,12 +134,20 @@ public class CharParameters_Kostil : MonoBehaviour
 		set
 		{
 			max_speed = value;
-			// Animation speed grows slowly, e.g. max_speed 3 gives 1 + sqrt(1) = 2.
-			tpc.m_AnimSpeedMultiplier = 1+Mathf.Sqrt((max_speed-1)/2);
+			tpc.m_AnimSpeedMultiplier = AnimSpeedMultiplier(max_speed);
             onChangeMax_speed.Invoke(max_speed);
             SaveParams();
         }
     }
+
+	/// <summary>
+	/// Animation speed grows slowly, e.g. max_speed 3 gives 1 + sqrt(1) = 2.
+	/// </summary>
+	static float AnimSpeedMultiplier(float maxSpeed)
+	{
+		return 1+Mathf.Sqrt((maxSpeed-1)/2);
+	}
+
 	public float Max_strangth
 	{
 		get
@@ -405,7 +413,7 @@ public class CharParameters_Kostil : MonoBehaviour
 			tpc.staminaParam = max_stamina;
 			tpc.staminaMaxParam = max_stamina;
 			tpc.strangthParam = max_strangth;
-			tpc.m_AnimSpeedMultiplier = 1+Mathf.Sqrt((max_speed-1)/2);
+			tpc.m_AnimSpeedMultiplier = AnimSpeedMultiplier(max_speed);
 		}
 		if(clf)
 		{
